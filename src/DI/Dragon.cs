@@ -112,6 +112,7 @@ namespace DI
 
 		public void OnPointerUp()
 		{
+			hitGround = null;
 			Singleton<Island>.instance.HideHint();
 			if (Singleton<TutorialManager>.instance.IsTutorial)
 			{
@@ -139,8 +140,6 @@ namespace DI
 				hitGround = Singleton<Island>.instance.Grounds.FirstOrDefault((g) => { return Vector3.Distance(g.transform.position, base.transform.position) == min; });
 			}
 
-			// hitGround is a field and is not reset here, so a tile found on an earlier drop
-			// carries over when this drop finds none.
 			if (hitGround == null)
 			{
 				var nearestEmptyGrounds = Singleton<Island>.instance.Grounds.Where((g) =>

@@ -243,10 +243,10 @@ namespace DI
 
         private void LoadDefaultData()
         {
-            // Assigning the values back to themselves fires the level event and starts a
-            // zero-length experience coroutine, which sets the on-screen level.
+            // Assigning the level back to itself fires the level event, which sets the on-screen
+            // level; the bar is drawn at the saved progress.
             Data.instance.level = Data.instance.level;
-            Data.instance.experience = Data.instance.experience;
+            Instance_OnExperienceChanged(Data.instance.LevelProgress);
         }
 
         private void LateUpdate()
@@ -369,7 +369,7 @@ namespace DI
 
         public void Share()
         {
-
+            new AndroidNative().Share(SocialManager.instance.storeLink + Application.identifier);
         }
 
         public void ShowNoSlot()

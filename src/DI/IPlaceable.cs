@@ -1,0 +1,9 @@
+namespace DI
+{
+	/// <summary>
+	/// A place an item can stand on.
+	/// </summary>
+	public interface IPlaceable
+	{
+	}
+}

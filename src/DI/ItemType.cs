@@ -1,0 +1,8 @@
+namespace DI
+{
+	public enum ItemType
+	{
+		Egg,
+		Dragon
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+using UnityEngine;
+
+namespace ZALVALIX
+{
+	public static class Corountine
+	{
+		public static Coroutine Invoke(IEnumerator routine, MonoBehaviour mono)
+		{
+			return mono.StartCoroutine(routine);
+		}
+	}
+}
