@@ -160,6 +160,9 @@ namespace Tests
 			Assert.Contains("Eggs: 43\nFreeEgg: 04:5", screens[1]);
 			Assert.Contains(NoPopup, screens[1]);
 
+			// Never more than maxOfflineEggs.
+			Assert.Contains("OfflineReward: 10\n", new Host().Game("{\"lastFreeEggTime\":" + Host.MinutesAgo(120) + "}", "empty").Run()[0]);
+
 			screens = new Host().Game("{\"_eggs\":40,\"lastFreeEggTime\":" + Host.MinutesAgo(16) + "}", "empty").Run("click ClaimDoubleReward");
 			Assert.Contains("[ad] reward video", screens[1]);
 			Assert.Contains("Eggs: 46\n", screens[1]);

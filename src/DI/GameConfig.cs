@@ -24,17 +24,17 @@ namespace DI
 			/// <summary>
 			/// Minutes for one free egg.
 			/// </summary>
-			public int freeEggTime = 5;
-			public int maxOfflineEggs = 10;
-			public int startExperience = 5;
+			public int freeEggTime;
+			public int maxOfflineEggs;
+			public int startExperience;
 		}
 
 		[Serializable]
 		public class DameDisplayerData
 		{
 			public float startOffset;
-			public float distance = 1;
-			public float moveDuration = 0.5f;
+			public float distance;
+			public float moveDuration;
 		}
 
 		public ItemData itemData;

@@ -5,6 +5,6 @@ namespace DI
 	/// </summary>
 	public class PrestigeGround : Ground
 	{
-		public float triggerDistance = 1;
+		public float triggerDistance;
 	}
 }

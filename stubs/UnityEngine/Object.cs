@@ -95,7 +95,9 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var copy = CloneTree(source, map);
 			copy.name = source.name + "(Clone)";
+			copy.activeSelf = false;
 			copy.transform.SetParent(parent, false);
+			copy.activeSelf = source.activeSelf;
 			foreach (var pair in map.ToList())
 			{
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map, 0);
