@@ -25,7 +25,7 @@ namespace DI
 			set
 			{
 				_health = value;
-				fill.fillAmount = Mathf.Clamp01((float)_health / maxHealth);
+				fill.fillAmount = (float)_health / maxHealth;
 				if (onValueChanged != null) onValueChanged.Invoke(_health);
 			}
 		}

@@ -47,7 +47,12 @@ namespace UnityEngine
 
 		private static void SendAll(string message, params object[] args)
 		{
-			foreach (var behaviour in Object.all.OfType<MonoBehaviour>().ToList())
+			SendTo(Object.all.OfType<MonoBehaviour>().ToList(), message, args);
+		}
+
+		private static void SendTo(List<MonoBehaviour> behaviours, string message, params object[] args)
+		{
+			foreach (var behaviour in behaviours)
 			{
 				if (behaviour.isActiveAndEnabled) Send(behaviour, message, args);
 			}
@@ -103,11 +108,7 @@ namespace UnityEngine
 			if (camera == null) return;
 			var point = camera.ScreenToWorldPoint(Input.mousePosition);
 			var hit = Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.enabled && c.Contains(point)).OrderBy(c => c.transform.position.z).FirstOrDefault();
-			if (hit == null) return;
-			foreach (var behaviour in hit.gameObject.components.OfType<MonoBehaviour>().ToList())
-			{
-				if (behaviour.isActiveAndEnabled) Send(behaviour, "OnMouseDown");
-			}
+			if (hit != null) SendTo(hit.gameObject.components.OfType<MonoBehaviour>().ToList(), "OnMouseDown");
 		}
 
 		private static void DestroyNow(Object target)

@@ -208,7 +208,7 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelf_ = true;
+		private bool _activeSelf = true;
 
 		public int layer;
 
@@ -226,17 +226,17 @@ namespace UnityEngine
 
 		public bool activeSelf
 		{
-			get { return activeSelf_; }
-			internal set { activeSelf_ = value; }
+			get { return _activeSelf; }
+			internal set { _activeSelf = value; }
 		}
 
-		public bool activeInHierarchy => activeSelf_ && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => _activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public void SetActive(bool value)
 		{
-			if (activeSelf_ == value) return;
+			if (_activeSelf == value) return;
 			bool was = activeInHierarchy;
-			activeSelf_ = value;
+			_activeSelf = value;
 			if (was != activeInHierarchy) SendActivation(value);
 		}
 
@@ -256,7 +256,7 @@ namespace UnityEngine
 			}
 			foreach (Transform child in transform)
 			{
-				if (child.gameObject.activeSelf_) child.gameObject.SendActivation(on);
+				if (child.gameObject.activeSelf) child.gameObject.SendActivation(on);
 			}
 		}
 

@@ -38,7 +38,16 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1;
+		[SerializeField] private float _fillAmount = 1;
+
+		/// <summary>
+		/// Kept between 0 and 1.
+		/// </summary>
+		public float fillAmount
+		{
+			get { return _fillAmount; }
+			set { _fillAmount = Mathf.Clamp01(value); }
+		}
 	}
 
 	public class Text : Graphic
