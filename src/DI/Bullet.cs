@@ -32,7 +32,13 @@ namespace DI
 			if (target)
 			{
 				flyedTime += Time.deltaTime;
-				// Aims 1 unit above the target tile's item; the target must still hold an item.
+				// A tile whose item moved or merged away ends the flight, as a hit on a non-egg does.
+				if (target.groundItem == null)
+				{
+					gameObject.SetActive(false);
+					return;
+				}
+				// Aims 1 unit above the target tile's item.
 				var des = target.groundItem.transform.position + Vector3.up * offset;
 				var differenceVector = des - transform.position;
 				differenceVector.Normalize();

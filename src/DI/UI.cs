@@ -298,29 +298,30 @@ namespace DI
 
         private void ShowNewDragon(INewThing newThing)
         {
+            int hatchesDragon = Data.instance.hatchesDragon;
             Delegate.QueueSchedule(this, newThingAppearDelay,
                                     () =>
                                     {
                                         newDragon.SetActive(true);
 
-                                        // Looks up the animator with hatchesDragon, which
-                                        // OnEggHatches has already raised to the new dragon's
-                                        // index.
-                                        var anim = ScriptableSingleton<GameConfig>.instance.itemData.Dragons[Data.instance.hatchesDragon].GetComponent<Animator>().runtimeAnimatorController;
+                                        // Looks up the animator with hatchesDragon as it was when
+                                        // queued, which OnEggHatches had raised to the new
+                                        // dragon's index.
+                                        var anim = ScriptableSingleton<GameConfig>.instance.itemData.Dragons[hatchesDragon].GetComponent<Animator>().runtimeAnimatorController;
                                         newDragonAnimator.runtimeAnimatorController = anim;
                                         newDragonResult.displayer.text = newThing.displayer;
                                         newDragonResult.render.sprite = newThing.render;
 
                                         // The fifth dragon asks for a rating after 1.5 s. Every
                                         // later dragon shows an interstitial instead.
-                                        if (Serializable<Data>.instance.hatchesDragon == 5)
+                                        if (hatchesDragon == 5)
                                         {
                                             Delegate.Schedule(this, 1.5f, () =>
                                             {
                                                 SocialManager.instance.RequestRating();
                                             });
                                         }
-                                        else if (Serializable<Data>.instance.hatchesDragon > 5)
+                                        else if (hatchesDragon > 5)
                                         {
                                             bool result = Monetization.Show(AdType.INTERSTITIAL);
                                             if (!result)
@@ -476,8 +477,8 @@ namespace DI
 
         public void CreateFloatingEgg(Vector3 pos, string display, float distanceMult = 1, float sizeMult = 1)
         {
-            // Pooled objects keep their scale. The multiply at 424 builds on whatever scale the
-            // object already had.
+            // Pooled objects keep their scale, which the last animation took to 0, so it is set
+            // again here.
             var eggGameObject = Pool.GetPool<Transform>(PoolList.FloatingEgg, true);
             var text = eggGameObject.GetComponentInChildren<Text>();
 
@@ -486,7 +487,7 @@ namespace DI
             text.text = display;
 
             eggGameObject.GetComponent<RectTransform>().position = pos;
-            eggGameObject.transform.localScale *= sizeMult;
+            eggGameObject.transform.localScale = Vector3.one * sizeMult;
             eggGameObject.transform.DOMoveY(eggGameObject.transform.position.y + 1 * distanceMult, 0.5f).OnComplete(() =>
             {
                 eggGameObject.transform.DOScale(0, 0.35f);

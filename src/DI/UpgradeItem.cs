@@ -21,9 +21,9 @@ namespace DI
         {
             get
             {
-                // With no skill data the cost is int.MaxValue, so the item never counts as
-                // affordable.
-                return skillData != null ? skillData.Cost : int.MaxValue;
+                // With no skill data, or at max level, the cost is int.MaxValue, so the item never
+                // counts as affordable.
+                return skillData != null && skillData.level() < skillData.maxLevel ? skillData.Cost : int.MaxValue;
             }
         }
 

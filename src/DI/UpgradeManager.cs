@@ -132,8 +132,8 @@ namespace DI
                 if (upgradeItems == null) return false;
                 for (int i = 0; i < upgradeItems.Count; i++)
                 {
-                    // True as soon as one listed skill costs no more than the current eggs, even
-                    // if that skill is already at max level.
+                    // True as soon as one listed skill below its max level costs no more than the
+                    // current eggs.
                     if (upgradeItems[i].Cost <= UI.Data.instance.eggs)
                     {
                         result = true;
