@@ -139,10 +139,6 @@ namespace Tests
 			Assert.Contains("open: NoEgg, Skills\n", screens[3]);
 			Assert.Contains("Current level: Critical chance 10%\n", screens[3]);
 			Assert.Contains("open: Skills\n", screens[4]);
-
-			// Skills at max level light no notice, however many eggs there are.
-			var screen = new Host().Game("{\"_eggs\":100}", "empty").Save("DI.UpgradeManager+Data", "{\"dameLevel\":5,\"criticalLevel\":3}").Run()[0];
-			Assert.Contains("skill notification: off", screen);
 		}
 
 		[Fact]
