@@ -249,8 +249,7 @@ public class TutorialManager : ZALVALIX.Singleton<TutorialManager>
 		}
 		if(progress >= 3)
 		{
-			var pos = World2UI(currentTutorial.activeObjects[1].transform.position) + (Vector3)Vec2.set(cursorOffset, cursorOffset.x /2);
-			tutorialCursor.position = pos;
+			tutorialCursor.position = World2UI(currentTutorial.activeObjects[1].transform.position) + (Vector3)Vec2.set(cursorOffset, cursorOffset.x /2);
 			tutorialTapEgg.SetActive(true);
 			tutorialBuyEgg.SetActive(false);
 		}

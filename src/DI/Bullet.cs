@@ -51,7 +51,7 @@ namespace DI
 					// On a hit the bullet deactivates and spawns an impact, but the callback runs
 					// only if the target is still an egg.
 					gameObject.SetActive(false);
-					var obj = Pool.GetPool(PoolList.DragonImpact, des, Quaternion.identity);
+					Pool.GetPool(PoolList.DragonImpact, des, Quaternion.identity);
 					var egg = target.groundItem as Egg;
 					if (egg == null) return;
 

@@ -101,12 +101,11 @@ namespace DI
 		public void OnPointerMove()
 		{
 			var camera = Island.Camera;
-			Vector3 worldPos;
 			Vector3 mousePos = Input.mousePosition;
 			float nearClipPlane = Island.Camera.nearClipPlane;
 			// Projects at the near clip plane, then flattens z to 0, keeping x and y from the
 			// pointer.
-			worldPos = camera.ScreenToWorldPoint(mousePos.set(float.NaN, float.NaN, nearClipPlane)).set(float.NaN, float.NaN, 0f);
+			var worldPos = camera.ScreenToWorldPoint(mousePos.set(float.NaN, float.NaN, nearClipPlane)).set(float.NaN, float.NaN, 0f);
 			base.transform.position = worldPos;
 		}
 

@@ -80,7 +80,6 @@ namespace DI
 		{
 			int dame = UpgradeManager.instance.dameSkill.currentLevelValue;
 			int critical = UpgradeManager.instance.criticalSkill.currentLevelValue;
-			int return1;
 			// Defense is a percentage cut. Example: dame 10, defense 25 gives 1 + (10 -
 			// floor(2.5)) = 9.
 			int dame1 = 1 + (dame - Int.floor(dame * defense / 100f));
@@ -92,13 +91,12 @@ namespace DI
 			// Random spread of ±25%; with 9, a crit gives 18 and a roll of 0.75 rounds 13.5 to an
 			// even 14 if Int.round follows Mathf.Round.
 			dame1 = Int.round(dame1 * Random.Range(.75f, 1.25f));
-			return1 = dame1;
 
-			Health.health -= return1;
+			Health.health -= dame1;
 
 			var damePool = Pool.GetPool<DameDisplayer>(PoolList.DameDisplayer, true);
 			damePool.transform.SetParent(UI.instance.transform, false);
-			damePool.SetDigits(return1, crit);
+			damePool.SetDigits(dame1, crit);
 			Vector2 viewport = Camera.main.WorldToViewportPoint(this.transform.position);
 			RectTransform rt = damePool.GetComponent<RectTransform>();
 			RectTransform CanvasRect = UI.instance.GetComponent<RectTransform>();

@@ -281,8 +281,7 @@ namespace DI
                                       // not shown, StartApp is used instead.
                                       if (Serializable<Data>.instance.level > 5 && runningNewThing == 1)
                                       {
-                                          bool result = Monetization.Show(AdType.INTERSTITIAL);
-                                          if (!result)
+                                          if (!Monetization.Show(AdType.INTERSTITIAL))
                                           {
                                               StartApp.instance.ShowInterstitial();
                                           }
@@ -323,8 +322,7 @@ namespace DI
                                         }
                                         else if (hatchesDragon > 5)
                                         {
-                                            bool result = Monetization.Show(AdType.INTERSTITIAL);
-                                            if (!result)
+                                            if (!Monetization.Show(AdType.INTERSTITIAL))
                                             {
                                                 StartApp.instance.ShowInterstitial();
                                             }
@@ -360,8 +358,7 @@ namespace DI
             // come before the popup.
             if (Serializable<Data>.instance.hatchesEgg > 5)
             {
-                bool result = Monetization.Show(AdType.INTERSTITIAL);
-                if (!result)
+                if (!Monetization.Show(AdType.INTERSTITIAL))
                 {
                     StartApp.instance.ShowInterstitial();
                 }

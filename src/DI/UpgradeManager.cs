@@ -112,7 +112,7 @@ namespace DI
             };
             attackSpeedSkill.IncreaseLevel = () =>
             {
-                Serializable<Data>.instance.attackSpeedLevel++; ;
+                Serializable<Data>.instance.attackSpeedLevel++;
             };
             criticalSkill.IncreaseLevel = () =>
             {

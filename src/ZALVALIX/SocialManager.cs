@@ -49,9 +49,8 @@ namespace ZALVALIX
         public void DoRating()
         {
             rating.SetActive(false);
-            string appID = Application.identifier;
             // The store address plus this build's package identifier.
-            Application.OpenURL(storeLink + appID);
+            Application.OpenURL(storeLink + Application.identifier);
             Audio.Play(AudioList.Btn);
         }
 
@@ -65,7 +64,6 @@ namespace ZALVALIX
         {
             if (status)
             {
-                DateTime currentTime = new DateTime(System.DateTime.Now);
                 // Minutes until offline rewards reach their cap: freeEggTime times maxOfflineEggs.
                 int maxReward = givenTime * maxValue;
                 Debug.Log("Max reward: " + maxReward);
