@@ -192,22 +192,22 @@ namespace DI
 
 		private System.Collections.IEnumerator ITrySwap(Ground first, Ground second)
 		{
-			var temp1 = first.groundItem;
-			var temp2 = second.groundItem;
+			var dragon = first.groundItem;
+			var other = second.groundItem;
 			// Both items go to the swap layer while they cross, then each tile reapplies its own
 			// layer after the tween.
-			temp1.spriteRenderer.sortingLayerName = SWAP_LAYER;
-			if (temp2)
+			dragon.spriteRenderer.sortingLayerName = SWAP_LAYER;
+			if (other)
 			{
-				temp2.spriteRenderer.sortingLayerName = SWAP_LAYER;
+				other.spriteRenderer.sortingLayerName = SWAP_LAYER;
 			}
 
-			var dragonDes = second.transform.position + temp1.Offset();
-			temp1.transform.DOMove(dragonDes, moveTweenDur);
+			var dragonDes = second.transform.position + dragon.Offset();
+			dragon.transform.DOMove(dragonDes, moveTweenDur);
 			if (second.groundItem)
 			{
-				var eggDes = first.transform.position + temp2.Offset();
-				temp2.transform.DOMove(eggDes, moveTweenDur);
+				var otherDes = first.transform.position + other.Offset();
+				other.transform.DOMove(otherDes, moveTweenDur);
 			}
 
 			// Data and items are exchanged at once, and each item's ground back-reference is
@@ -221,7 +221,7 @@ namespace DI
 				first.groundItem.ground = first;
 			}
 
-			second.groundItem = temp1;
+			second.groundItem = dragon;
 			second.data = tempData;
 
 			if (second.groundItem)

@@ -82,21 +82,21 @@ namespace DI
 			int critical = UpgradeManager.instance.criticalSkill.currentLevelValue;
 			// Defense is a percentage cut. Example: dame 10, defense 25 gives 1 + (10 -
 			// floor(2.5)) = 9.
-			int dame1 = 1 + (dame - Int.floor(dame * defense / 100f));
+			int dealtDame = 1 + (dame - Int.floor(dame * defense / 100f));
 			bool crit = UnityEngine.Random.Range(0, 100) < critical;
 			// The result never drops below 1, even when defense is 100 or more.
-			dame1 = Int.clamp(dame1, 1, int.MaxValue);
+			dealtDame = Int.clamp(dealtDame, 1, int.MaxValue);
 			// A crit doubles the hit; the chance is criticalSkill out of 100.
-			dame1 = dame1 * (crit ? 2 : 1);
+			dealtDame = dealtDame * (crit ? 2 : 1);
 			// Random spread of ±25%; with 9, a crit gives 18 and a roll of 0.75 rounds 13.5 to an
 			// even 14 if Int.round follows Mathf.Round.
-			dame1 = Int.round(dame1 * Random.Range(.75f, 1.25f));
+			dealtDame = Int.round(dealtDame * Random.Range(.75f, 1.25f));
 
-			Health.health -= dame1;
+			Health.health -= dealtDame;
 
 			var damePool = Pool.GetPool<DameDisplayer>(PoolList.DameDisplayer, true);
 			damePool.transform.SetParent(UI.instance.transform, false);
-			damePool.SetDigits(dame1, crit);
+			damePool.SetDigits(dealtDame, crit);
 			Vector2 viewport = Camera.main.WorldToViewportPoint(this.transform.position);
 			RectTransform rt = damePool.GetComponent<RectTransform>();
 			RectTransform CanvasRect = UI.instance.GetComponent<RectTransform>();

@@ -209,14 +209,14 @@ namespace DI
             expFillter.fillAmount = progress;
         }
 
-        private void Instance_OnLevelUp(int obj)
+        private void Instance_OnLevelUp(int level)
         {
             Island.instance.AddGround();
         }
 
-        private void Instance_OnLevelChanged(int obj)
+        private void Instance_OnLevelChanged(int level)
         {
-            levelText.text = obj.ToString();
+            levelText.text = level.ToString();
         }
         /// <summary>
         /// Subscribes to the shared Data events. OnDisable unsubscribes the same handlers so a
@@ -503,7 +503,7 @@ namespace DI
             Audio.Play(AudioList.Success);
             // Adds the reward and resets lastFreeEggTime to now, so the offline time is not
             // counted again.
-            ClampEgg(offlineEarningResult);
+            ClaimEgg(offlineEarningResult);
             offlineEarning.SetActive(false);
             Delegate.Schedule(this, 0.25f,
                 () =>
@@ -521,7 +521,7 @@ namespace DI
             {
                 Monetization.ShowRewardVideo(() =>
                  {
-                     ClampEgg(offlineEarningResult * 2);
+                     ClaimEgg(offlineEarningResult * 2);
                      offlineEarning.SetActive(false);
                  });
 
@@ -534,7 +534,7 @@ namespace DI
             }
         }
 
-        public void ClampEgg(int eggsGiven)
+        public void ClaimEgg(int eggsGiven)
         {
             Data.instance.eggs = Data.instance.eggs + eggsGiven;
             // Every free grant resets the timer to now, so leftover partial time is lost.
@@ -545,7 +545,7 @@ namespace DI
         private void RefreshFreeEgg()
         {
             DateTime currentTime = new DateTime(System.DateTime.Now);
-            int givenTime = ScriptableSingleton<GameConfig>.instance.uIData.freeEggTime;
+            int freeEggTime = ScriptableSingleton<GameConfig>.instance.uIData.freeEggTime;
             // On the first run there is no saved time. Starting the timer counts from now and
             // gives nothing.
             if (Data.instance.lastFreeEggTime == default(DateTime))
@@ -556,16 +556,16 @@ namespace DI
 
             double deltaTime = currentTime.TotalMinutes - Data.instance.lastFreeEggTime.TotalMinutes;
 
-            if (deltaTime >= givenTime)
+            if (deltaTime >= freeEggTime)
             {
                 // Whole intervals passed, from 1 up to maxOfflineEggs. For example, 95 minutes
                 // with a 30 minute interval gives 3.
-                int eggGiven = Mathf.Clamp((int)(deltaTime / givenTime), 1, ScriptableSingleton<GameConfig>.instance.uIData.maxOfflineEggs);
+                int eggGiven = Mathf.Clamp((int)(deltaTime / freeEggTime), 1, ScriptableSingleton<GameConfig>.instance.uIData.maxOfflineEggs);
                 // A single egg is granted quietly. More than one opens the offline popup, which
                 // also stops the timer until it is claimed.
                 if (eggGiven == 1)
                 {
-                    ClampEgg(eggGiven);
+                    ClaimEgg(eggGiven);
                 }
                 else
                 {
@@ -576,8 +576,8 @@ namespace DI
             {
                 // Seconds left until the next egg, shown as mm:ss. Only minutes and seconds are
                 // shown, so waits of an hour or more lose the hours.
-                double secondPass = Data.instance.lastFreeEggTime.TotalSeconds + givenTime * 60 - currentTime.TotalSeconds;
-                DateTime resultTime = new DateTime(secondPass);
+                double secondsLeft = Data.instance.lastFreeEggTime.TotalSeconds + freeEggTime * 60 - currentTime.TotalSeconds;
+                DateTime resultTime = new DateTime(secondsLeft);
                 freeEggText.text = resultTime.Minute.ToString("D2") + ":" + resultTime.Second.ToString("D2");
             }
         }

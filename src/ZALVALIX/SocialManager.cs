@@ -25,14 +25,14 @@ namespace ZALVALIX
 
         private DateTime lastLoggedTime;
 
-        private int maxValue
+        private int maxOfflineEggs
         {
             get
             {
                 return ScriptableSingleton<DI.GameConfig>.instance.uIData.maxOfflineEggs;
             }
         }
-        private int givenTime
+        private int freeEggTime
         {
             get
             {
@@ -65,7 +65,7 @@ namespace ZALVALIX
             if (status)
             {
                 // Minutes until offline rewards reach their cap: freeEggTime times maxOfflineEggs.
-                int maxReward = givenTime * maxValue;
+                int maxReward = freeEggTime * maxOfflineEggs;
                 Debug.Log("Max reward: " + maxReward);
                 // Clears pending reminders first, so each pause leaves exactly one scheduled.
                 NotificationManager.CancelAll();
