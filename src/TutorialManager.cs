@@ -216,7 +216,7 @@ public class TutorialManager : ZALVALIX.Singleton<TutorialManager>
 
     private void OnTutorialProgressChanged(int progress)
     {
-        if (progress > (5 - 1))
+        if (progress >= 5)
         {
             DisableTutorial();
 			return;

@@ -106,7 +106,7 @@ namespace DI
 			// Projects at the near clip plane, then flattens z to 0, keeping x and y from the
 			// pointer.
 			var worldPos = camera.ScreenToWorldPoint(mousePos.set(float.NaN, float.NaN, nearClipPlane)).set(float.NaN, float.NaN, 0f);
-			base.transform.position = worldPos;
+			transform.position = worldPos;
 		}
 
 		public void OnPointerUp()
@@ -120,7 +120,7 @@ namespace DI
 
 			var prestigeGround = Singleton<Island>.instance.prestigeGround;
 			// Dropping within the prestige spot's trigger distance takes priority over any tile.
-			if (Vector3.Distance(prestigeGround.transform.position, base.transform.position) < prestigeGround.triggerDistance)
+			if (Vector3.Distance(prestigeGround.transform.position, transform.position) < prestigeGround.triggerDistance)
 			{
 				Corountine.Invoke(IPrestige(ground, prestigeGround), Singleton<Island>.instance);
 				return;
@@ -128,15 +128,15 @@ namespace DI
 			var nearestGrounds = Singleton<Island>.instance.Grounds.Where((g) =>
 			{
 				// First pass: any other active tile within 2 units, occupied or not.
-				return g.isActiveAndEnabled && g.name != this.ground.name && Vector3.Distance(g.transform.position, base.transform.position) < 2f;
+				return g.isActiveAndEnabled && g.name != this.ground.name && Vector3.Distance(g.transform.position, transform.position) < 2f;
 			});
 
 			if (nearestGrounds != null && nearestGrounds.Count() > 0)
 			{
-				float min = nearestGrounds.Min((gg) => { return Vector3.Distance(gg.transform.position, base.transform.position); });
+				float min = nearestGrounds.Min((gg) => { return Vector3.Distance(gg.transform.position, transform.position); });
 				// Looks the tile up again by exact distance, which can return the dragon's own
 				// tile if it is equally close.
-				hitGround = Singleton<Island>.instance.Grounds.FirstOrDefault((g) => { return Vector3.Distance(g.transform.position, base.transform.position) == min; });
+				hitGround = Singleton<Island>.instance.Grounds.FirstOrDefault((g) => { return Vector3.Distance(g.transform.position, transform.position) == min; });
 			}
 
 			if (hitGround == null)
@@ -144,12 +144,12 @@ namespace DI
 				var nearestEmptyGrounds = Singleton<Island>.instance.Grounds.Where((g) =>
 				{
 					// Fallback: the nearest empty active tile within FIND_RADIUS (15 units).
-					return g.isActiveAndEnabled && g.name != this.ground.name && g.groundItem == null && Vector3.Distance(g.transform.position, base.transform.position) < FIND_RADIUS;
+					return g.isActiveAndEnabled && g.name != this.ground.name && g.groundItem == null && Vector3.Distance(g.transform.position, transform.position) < FIND_RADIUS;
 				});
 				if (nearestEmptyGrounds != null && nearestEmptyGrounds.Count() > 0)
 				{
-					float min = nearestEmptyGrounds.Min((gg) => { return Vector3.Distance(gg.transform.position, base.transform.position); });
-					hitGround = Singleton<Island>.instance.Grounds.FirstOrDefault((g) => { return Vector3.Distance(g.transform.position, base.transform.position) == min; });
+					float min = nearestEmptyGrounds.Min((gg) => { return Vector3.Distance(gg.transform.position, transform.position); });
+					hitGround = Singleton<Island>.instance.Grounds.FirstOrDefault((g) => { return Vector3.Distance(g.transform.position, transform.position) == min; });
 				}
 			}
 
@@ -158,7 +158,7 @@ namespace DI
 			if (hitGround == null || hitGround == this.ground)
 			{
 				Singleton<Island>.instance.prestigeGround.Hide();
-				var move = base.transform.DOMove((hitGround == null ? this.ground : hitGround).transform.position + Offset(), moveTweenDur);
+				var move = transform.DOMove((hitGround == null ? this.ground : hitGround).transform.position + Offset(), moveTweenDur);
 				move.OnComplete(() => { spriteRenderer.sortingLayerName = LANDING_LAYER; isSomeItemMoving = false; });
 				return;
 			}

@@ -32,7 +32,6 @@ namespace DI
 		[ZALVALIX.ReadOnly]
 		private bool cracked;
 
-		public override bool IsTutorialProgress => base.IsTutorialProgress;
 		public override Vector3 Offset() => ScriptableSingleton<GameConfig>.instance.itemData.eggOffset;
 
 		public void SetHatches(int dragonId)

@@ -149,7 +149,7 @@ namespace DI {
             groundItem.transform.position = transform.position + ScriptableSingleton<GameConfig>.instance.itemData.dragonOffset;
             ApplySortingLayer(groundItem.spriteRenderer);
 
-            var dragon = (groundItem as Dragon);
+            var dragon = groundItem as Dragon;
             dragon.ground = this;
 
             Singleton<TutorialManager>.instance.SetDragonLayer(dragon);
@@ -194,8 +194,8 @@ namespace DI {
                 return;
             }
 
-            if (ReferenceEquals(groundItem, null)) { }
-            else groundItem.OnPointerDown();
+            if (!ReferenceEquals(groundItem, null))
+                groundItem.OnPointerDown();
         }
     }
 }

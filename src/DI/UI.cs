@@ -94,10 +94,9 @@ namespace DI
             {
                 get
                 {
-                    // Levels 1 to 4 use 25, levels 5 to 9 use START_EGGS (100), and level 10 and
-                    // up use 500.
+                    // Levels 1 to 4 use 25, levels 5 to 9 use 100, and level 10 and up use 500.
                     if (level < 5) return 25;
-                    if (level < 10) return START_EGGS;
+                    if (level < 10) return 100;
                     return 500;
                 }
             }
