@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace ZALVALIX
 {
-    #region class
+    #region enum
 
     /// <summary>
     /// OnQuit is 0, so it is not a bit: HasFlag(OnQuit) is true for every value, and OnQuit is what
